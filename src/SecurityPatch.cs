@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using Telderel.GameChanger.Exam.Common.DAO.Security;
 using Telderel.GameChanger.Exam.Common.Enums;
 using Telderel.GameChanger.Exam.Engine.Facade;
-using Telderel.GameChanger.Exam.Engine.Modules.Localization;
 using Telderel.GameChanger.Exam.Engine.Modules.Security;
 using Telderel.GameChanger.Exam.Framework;
 using Telderel.GameChanger.Exam.Framework.Exceptions;
@@ -387,9 +386,12 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             {
                 using (TextReader tr = new StreamReader(filename))
                 {
-                    // Only the first line is read, so only one interface is enabled. An empty file
-                    // gives null, which Enable treats as an empty name.
-                    Enable(tr.ReadLine());
+                    // Every recorded interface is enabled, one a line.
+                    string str;
+                    while ((str = tr.ReadLine()) != null)
+                    {
+                        Enable(str);
+                    }
                 }
             }
         }
@@ -543,10 +545,10 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                     if (VBDetector())
                     {
                         MessageBox.Show("ST06 : Virtual Machine Found", "", MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                        // Application.Exit only posts the shutdown. Execution continues through
-                        // the remaining checks and still reaches the exam form, unlike the
-                        // Environment.Exit path used for remote access.
+                        // Application.Exit only posts the shutdown, so the handler returns here
+                        // and neither the remaining checks nor the exam form run.
                         Application.Exit();
+                        return;
                     }
                     System.Threading.Thread.Sleep(100);
                 }
@@ -570,9 +572,8 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                 if (ExamGateway.GetScreenCount() > 1)
                 {
                     MessageBox.Show("ST07 : Multiple Screen Found", "", MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                    // Like the check above, this exit does not stop the rest of this handler from
-                    // running.
                     Application.Exit();
+                    return;
                 }
                 System.Threading.Thread.Sleep(100);
             }
@@ -597,6 +598,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                 {
                     MessageBox.Show("ST05 : Removal Disk Detected !!", "", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                     Application.Exit();
+                    return;
                 }
             }
             progressBar1.Value = 100;
@@ -609,6 +611,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             var test = new FormExamPlayerUrlAddress();
 
             test.ShowDialog();
+            this.Close();
 
 
         }
