@@ -70,8 +70,9 @@ namespace Telderel.GameChanger.Exam.Tests
             form.fileName = Path.Combine(NewFolder(), "adapters.txt");
             File.WriteAllText(form.fileName, "earlier" + Environment.NewLine);
 
-            Assert.Equal(UpInterfaces(), form.net_adapters());
-            Assert.Equal(new[] { "earlier" }.Concat(UpInterfaces()), File.ReadAllLines(form.fileName));
+            string[] upInterfaces = UpInterfaces();
+            Assert.Equal(upInterfaces, form.net_adapters());
+            Assert.Equal(new[] { "earlier" }.Concat(upInterfaces), File.ReadAllLines(form.fileName));
         }
 
         [Fact]
