@@ -234,12 +234,14 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             // null name becomes an empty name.
             string safeName = (interfaceName ?? string.Empty).Replace("\"", string.Empty);
             ProcessStartInfo startinfo = new ProcessStartInfo("netsh", "interface set interface \"" + safeName + "\" enable");
-            Process process = new Process();
-            process.StartInfo = startinfo;
-            process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            // The process is started without waiting, so several enable commands can run at the
-            // same time. A failure is not reported back.
-            process.Start();
+            using (Process process = new Process())
+            {
+                process.StartInfo = startinfo;
+                process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                // The process is started without waiting, so several enable commands can run at
+                // the same time. A failure is not reported back.
+                process.Start();
+            }
         }
 
         /// <summary>
@@ -682,48 +684,50 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             // A single process id is queried. If the process has already exited, the loop finds
             // nothing and an empty string is returned.
             string query = "Select * From Win32_Process Where ProcessID = " + processId;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-            ManagementObjectCollection processList = searcher.Get();
-            foreach (ManagementObject obj in processList)
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
+            using (ManagementObjectCollection processList = searcher.Get())
             {
-                try
+                foreach (ManagementObject obj in processList)
                 {
-                    ProcessOwner = string.Empty;
-                    string[] argList = new string[] { string.Empty, string.Empty };
-                    // GetOwner fills argList with the user and domain. A return value of 0 means
-                    // success.
-                    int returnVal = Convert.ToInt32(obj.InvokeMethod("GetOwner", argList));
-                    if (returnVal == 0)
+                    try
                     {
-                        string user = string.Empty;
-                        user = argList[0].ToString();
-                        string curUser = System.Environment.UserName.ToString();
-                        string currentProessId = Process.GetCurrentProcess().ProcessName;
-                        // Only processes owned by the current user name are candidates, compared
-                        // without case and ignoring the domain.
-                        if (user.ToLower() == curUser.ToLower())
+                        ProcessOwner = string.Empty;
+                        string[] argList = new string[] { string.Empty, string.Empty };
+                        // GetOwner fills argList with the user and domain. A return value of 0 means
+                        // success.
+                        int returnVal = Convert.ToInt32(obj.InvokeMethod("GetOwner", argList));
+                        if (returnVal == 0)
                         {
-                            //except the allowed processes
-                            if (processName.ToLower().Contains("devenv") || processName.ToLower().Contains(getPassValue) || processName.ToLower().Contains("searchui") || processName.ToLower().Contains("cortana"))
+                            string user = string.Empty;
+                            user = argList[0].ToString();
+                            string curUser = System.Environment.UserName.ToString();
+                            string currentProessId = Process.GetCurrentProcess().ProcessName;
+                            // Only processes owned by the current user name are candidates, compared
+                            // without case and ignoring the domain.
+                            if (user.ToLower() == curUser.ToLower())
                             {
-
-                            }
-                            else
-                            {
-                                // The current process is matched by name, so any other process
-                                // with the same name is also spared.
-                                if (currentProessId.ToLower() != processName.ToLower()) // It will be excepting the current process
+                                //except the allowed processes
+                                if (processName.ToLower().Contains("devenv") || processName.ToLower().Contains(getPassValue) || processName.ToLower().Contains("searchui") || processName.ToLower().Contains("cortana"))
                                 {
-                                    ProcessOwner = "To Kill";
+
+                                }
+                                else
+                                {
+                                    // The current process is matched by name, so any other process
+                                    // with the same name is also spared.
+                                    if (currentProessId.ToLower() != processName.ToLower()) // It will be excepting the current process
+                                    {
+                                        ProcessOwner = "To Kill";
+                                    }
                                 }
                             }
                         }
+
                     }
+                    catch (Exception ex)
+                    {
 
-                }
-                catch (Exception ex)
-                {
-
+                    }
                 }
             }
             return ProcessOwner;
@@ -773,10 +777,8 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             try
             {
                 bool isRemote = SystemInformation.TerminalServerSession;
-                // GetEnvironmentVariable returns null when SESSIONNAME is not set, so ToLower
-                // throws here. The outer catch swallows that, which skips both the remote-session
-                // exit and the mstsc kill below.
-                string session = System.Environment.GetEnvironmentVariable("SESSIONNAME").ToLower();
+                // An unset SESSIONNAME reads as an empty name, which is not "console".
+                string session = (System.Environment.GetEnvironmentVariable("SESSIONNAME") ?? string.Empty).ToLower();
                 // A remote session fails this check even when TerminalServerSession is false,
                 // because any session name other than "console" is treated as remote.
                 if (isRemote || (session != "console"))

@@ -26,7 +26,7 @@ namespace System.Management
         public string QueryString { get; private set; }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly string queryString;
 
@@ -77,6 +77,13 @@ namespace System.Management
             return result;
         }
 
+        /// <summary>
+        /// Nothing to release: the stand-in holds no WMI connection.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
         private static string ReadDmi(string name)
         {
             string path = "/sys/class/dmi/id/" + name;
@@ -84,8 +91,11 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : List<ManagementObject>
+    public class ManagementObjectCollection : List<ManagementObject>, IDisposable
     {
+        public void Dispose()
+        {
+        }
     }
 
     public class ManagementObject
