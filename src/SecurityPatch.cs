@@ -161,7 +161,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                         {
                             if (SW != null)
                             {
-                                ((IDisposable)SW).Dispose();
+                                SW.Dispose();
                             }
                         }
                     }
@@ -478,7 +478,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             if (examGateway.sSecureNetLevelK == "2" || examGateway.sSecureNetLevelK == string.Empty)
             {
                 //For Back ground Process Handle
-                string getPassValue = ConfigurationSettings.AppSettings["getPassValue"].ToString().ToLower();
+                string getPassValue = ConfigurationSettings.AppSettings["getPassValue"].ToLower();
                 string getPassVal = string.Empty;
 
                 int k = 0;
@@ -650,21 +650,21 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             {
                 try
                 {
-                    if (liRemoteAccessMainWinTitleList.Contains(p.MainWindowTitle.ToString()) == true)
+                    if (liRemoteAccessMainWinTitleList.Contains(p.MainWindowTitle) == true)
                     {
-                        RemoteAccessFile.Add(p.MainWindowTitle.ToString());
+                        RemoteAccessFile.Add(p.MainWindowTitle);
                         // The loop stops at the first matching process, so the returned list holds
                         // at most one entry.
                         break;
                     }
-                    else if (liRemoteAccessProcessNameList.Contains(p.ProcessName.ToString()) == true)
+                    else if (liRemoteAccessProcessNameList.Contains(p.ProcessName) == true)
                     {
-                        RemoteAccessFile.Add(p.ProcessName.ToString());
+                        RemoteAccessFile.Add(p.ProcessName);
                         break;
                     }
-                    else if (liRemoteAccessFileDescriptionList.Contains(p.MainModule.FileVersionInfo.FileDescription.ToString()) == true)
+                    else if (liRemoteAccessFileDescriptionList.Contains(p.MainModule.FileVersionInfo.FileDescription) == true)
                     {
-                        RemoteAccessFile.Add(p.MainModule.FileVersionInfo.FileDescription.ToString());
+                        RemoteAccessFile.Add(p.MainModule.FileVersionInfo.FileDescription);
                         break;
                     }
                 }
@@ -699,8 +699,8 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                         if (returnVal == 0)
                         {
                             string user = string.Empty;
-                            user = argList[0].ToString();
-                            string curUser = System.Environment.UserName.ToString();
+                            user = argList[0];
+                            string curUser = System.Environment.UserName;
                             string currentProessId = Process.GetCurrentProcess().ProcessName;
                             // Only processes owned by the current user name are candidates, compared
                             // without case and ignoring the domain.
@@ -752,10 +752,10 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                 {
                     for (int i = 0; i < processNames.Length; i++)
                     {
-                        Process[] processArr = Process.GetProcessesByName(processNames[i].ToString());
-                        if ((int.Parse(processArr.Length.ToString())) > 0)
+                        Process[] processArr = Process.GetProcessesByName(processNames[i]);
+                        if (processArr.Length > 0)
                         {
-                            MessageBox.Show("Alert : Found Remote-Desk Application (" + processNames[i].ToString() + " ) !", "Alert",
+                            MessageBox.Show("Alert : Found Remote-Desk Application (" + processNames[i] + " ) !", "Alert",
                                                                             MessageBoxButtons.OK, MessageBoxIcon.Stop,
                                                                             MessageBoxDefaultButton.Button1,
                                                                             MessageBoxOptions.DefaultDesktopOnly);
