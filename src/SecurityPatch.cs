@@ -121,7 +121,6 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             var interfacesWithConnectivity = NetworkListManager.GetNetworks(NetworkConnectivityLevels.Connected);
 
             int flagCheck = 0;
-            int count1 = 0;
             FileStream fs = null;
 
             // To check all the available network cards and record the active ones
@@ -177,7 +176,6 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             {
                 if (File.Exists(filename))
                 {
-                    int i = 0;
                     // The reader is not in a using block, so an exception from Enable leaves the
                     // file open.
                     StreamReader SW = new StreamReader(filename);
@@ -186,7 +184,6 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                     while (((str = SW.ReadLine()) != null))
                     {
                         Enable(str);
-                        i = i + 1;
                     }
                     SW.Close();
                 }
@@ -481,9 +478,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                 string getPassValue = ConfigurationSettings.AppSettings["getPassValue"].ToLower();
                 string getPassVal = string.Empty;
 
-                int k = 0;
                 Process[] workingProcess = Process.GetProcesses();
-                string currentProessId = Process.GetCurrentProcess().ProcessName;
 
                 foreach (Process p in workingProcess)
                 {
@@ -496,7 +491,6 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                         try
                         {
                             p.Kill();
-                            k++;
                         }
                         catch (Exception)
                         {
@@ -698,8 +692,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                         int returnVal = Convert.ToInt32(obj.InvokeMethod("GetOwner", argList));
                         if (returnVal == 0)
                         {
-                            string user = string.Empty;
-                            user = argList[0];
+                            string user = argList[0];
                             string curUser = System.Environment.UserName;
                             string currentProessId = Process.GetCurrentProcess().ProcessName;
                             // Only processes owned by the current user name are candidates, compared
