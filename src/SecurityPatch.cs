@@ -178,14 +178,14 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                 {
                     // The reader is not in a using block, so an exception from Enable leaves the
                     // file open.
-                    StreamReader SW = new StreamReader(filename);
+                    StreamReader SR = new StreamReader(filename);
                     string str;
 
-                    while (((str = SW.ReadLine()) != null))
+                    while (((str = SR.ReadLine()) != null))
                     {
                         Enable(str);
                     }
-                    SW.Close();
+                    SR.Close();
                 }
             }
         }
@@ -604,9 +604,9 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
             this.Hide();
             // ShowDialog blocks until the exam address form closes. This form stays hidden but
             // alive for that whole time.
-            var test = new FormExamPlayerUrlAddress();
+            var formExamPlayerUrlAddress = new FormExamPlayerUrlAddress();
 
-            test.ShowDialog();
+            formExamPlayerUrlAddress.ShowDialog();
             this.Close();
 
 
@@ -694,7 +694,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                         {
                             string user = argList[0];
                             string curUser = System.Environment.UserName;
-                            string currentProessId = Process.GetCurrentProcess().ProcessName;
+                            string currentProcessName = Process.GetCurrentProcess().ProcessName;
                             // Only processes owned by the current user name are candidates, compared
                             // without case and ignoring the domain.
                             if (user.ToLower() == curUser.ToLower())
@@ -708,7 +708,7 @@ namespace Telderel.GameChanger.Exam.Presentation.Windows
                                 {
                                     // The current process is matched by name, so any other process
                                     // with the same name is also spared.
-                                    if (currentProessId.ToLower() != processName.ToLower()) // It will be excepting the current process
+                                    if (currentProcessName.ToLower() != processName.ToLower()) // It will be excepting the current process
                                     {
                                         ProcessOwner = "To Kill";
                                     }
