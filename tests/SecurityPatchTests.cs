@@ -9,7 +9,7 @@ using Xunit;
 namespace Telderel.GameChanger.Exam.Tests
 {
     /// <summary>
-    /// The jobs of the security check window, through its public calls. The Security Check button
+    /// What the security check window does, through its public calls. The Security Check button
     /// is never pressed here: its sweep ends the user's processes and its alerts are modal.
     /// </summary>
     public class SecurityPatchTests
